@@ -9,7 +9,7 @@ using System.Web.SessionState;
 
 using Telerik.Web.UI;
 
-using SRT.Titan.Interop;
+using BRADETO.Titan.Interop;
 
 internal struct FileItemInfo
 {

@@ -9,9 +9,9 @@ using System.Web.UI.HtmlControls;
 using System.Web.SessionState;
 
 using ASP;
-using SRT.Titan.Interop;
+using BRADETO.Titan.Interop;
 
-public class NewFolderDialog : SRTPage, IRequiresSessionState
+public class NewFolderDialog : BRADETOPage, IRequiresSessionState
 {
     protected Localize InvalidName;
     protected Label InjectScript;
@@ -74,15 +74,15 @@ public class NewFolderDialog : SRTPage, IRequiresSessionState
                 }
                 folderName = parent + folderName;
 
-                FileSystem fileSystem = SRTServer.CreateFileSystem();
-                ServerAPIResult apiResult = fileSystem.CreateFolder(SRTSession, folderName);
+                FileSystem fileSystem = BRADETOServer.CreateFileSystem();
+                ServerAPIResult apiResult = fileSystem.CreateFolder(BRADETOSession, folderName);
                 if (apiResult.ErrorCode == 0)
                 {
                     CloseDialog(true);
                 }
                 else
                 {
-                    ErrorMessage.Text = SRTServer.GetErrorMessage(apiResult.ErrorCode);
+                    ErrorMessage.Text = BRADETOServer.GetErrorMessage(apiResult.ErrorCode);
                 }
             }
             else

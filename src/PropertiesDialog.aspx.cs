@@ -12,9 +12,9 @@ using System.Web.SessionState;
 using Telerik.Web.UI;
 
 using ASP;
-using SRT.Titan.Interop;
+using BRADETO.Titan.Interop;
 
-public class PropertiesDialog : SRTPage, IRequiresSessionState
+public class PropertiesDialog : BRADETOPage, IRequiresSessionState
 {
     protected Localize NameField;
     protected Localize AttributeField;
@@ -114,10 +114,10 @@ public class PropertiesDialog : SRTPage, IRequiresSessionState
     {
         try
         {
-            FileSystem fileSystem = SRTServer.CreateFileSystem();
+            FileSystem fileSystem = BRADETOServer.CreateFileSystem();
             if (fileSystem != null)
             {
-                ServerAPIResult apiResult = fileSystem.GetProperties(SRTSession, (string)Session["PropertySource"], "");
+                ServerAPIResult apiResult = fileSystem.GetProperties(BRADETOSession, (string)Session["PropertySource"], "");
                 if (apiResult.ErrorCode == 0)
                 {
                     DataRecord dataRecord = apiResult.Result as DataRecord;
@@ -147,7 +147,7 @@ public class PropertiesDialog : SRTPage, IRequiresSessionState
                 }
                 else
                 {
-                    ErrorMessage.Text = SRTServer.GetErrorMessage(apiResult.ErrorCode);
+                    ErrorMessage.Text = BRADETOServer.GetErrorMessage(apiResult.ErrorCode);
                 }
             }
 

@@ -9,9 +9,9 @@ using System.Web.UI.HtmlControls;
 using System.Web.SessionState;
 
 using ASP;
-using SRT.Titan.Interop;
+using BRADETO.Titan.Interop;
 
-public class QuickLink : SRTPage, IRequiresSessionState
+public class QuickLink : BRADETOPage, IRequiresSessionState
 {
     protected HtmlHead Head1;
     protected ScriptManager ScriptManager;
@@ -79,7 +79,7 @@ public class QuickLink : SRTPage, IRequiresSessionState
 
         // If this is a new QuickLink OR this is the 1st time this page has been opened OR the session needs to be refreshed
         // then create a new session, if necessary.
-        if (!newQuickLink || String.IsNullOrEmpty(GetSRTSession()))
+        if (!newQuickLink || String.IsNullOrEmpty(GetBRADETOSession()))
         {
             Session["QuickLink"] = qlid;
             QuickLinkLogon(password, true);

@@ -11,10 +11,10 @@ using System.Web.SessionState;
 using Telerik.Web.UI;
 
 using ASP;
-using SRT.Titan.Interop;
+using BRADETO.Titan.Interop;
 
 
-public class UploadDialog : SRTPage, IRequiresSessionState
+public class UploadDialog : BRADETOPage, IRequiresSessionState
 {
     const int StreamTransferSize = 8192;
 
@@ -90,18 +90,18 @@ public class UploadDialog : SRTPage, IRequiresSessionState
                             if (stream != null)
                             {
                                 string fullPath = ConcatenatePath(UploadDir.Value, fileName);
-                                ServerAPIResult apiResult = SRTFileSystem.OpenFileStream(SRTSession, fullPath, 1, stream.Length);
+                                ServerAPIResult apiResult = BRADETOFileSystem.OpenFileStream(BRADETOSession, fullPath, 1, stream.Length);
                                 if (apiResult.ErrorCode == 0)
                                 {
-                                    SRTStream SRTStream = apiResult.Result as SRTStream;
-                                    if (SRTStream != null)
+                                    BRADETOStream BRADETOStream = apiResult.Result as BRADETOStream;
+                                    if (BRADETOStream != null)
                                     {
                                         while(stream.Position < stream.Length && apiResult.ErrorCode == 0)
                                         {
                                             byte[] buffer = new byte[StreamTransferSize];
                                             int read = stream.Read(buffer, 0, StreamTransferSize);
                                             if (read <= 0) break;
-                                            apiResult = SRTStream.Write(buffer, read);
+                                            apiResult = BRADETOStream.Write(buffer, read);
                                         }
 
                                         if (apiResult.ErrorCode != 0)
@@ -119,11 +119,11 @@ public class UploadDialog : SRTPage, IRequiresSessionState
                                                 GetServer().SetLastError(apiResult.ErrorCode, GetServer().GetErrorMessage(apiResult.ErrorCode));
                                             }
 
-                                            SRTStream.Close();
-                                            SRTFileSystem.DeleteFile(SRTSession, fullPath);
+                                            BRADETOStream.Close();
+                                            BRADETOFileSystem.DeleteFile(BRADETOSession, fullPath);
                                         }
 
-                                        SRTStream.Close();
+                                        BRADETOStream.Close();
                                     }
                                 }
                                 else if (apiResult.ErrorCode == 1010)

@@ -1,0 +1,1 @@
+<%@ Page Language="C#" CodeFile="Download.aspx.cs" Inherits="Download" %>

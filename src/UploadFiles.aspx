@@ -1,0 +1,1 @@
+<%@ Page Language="C#" CodeFile="UploadFiles.aspx.cs" Inherits="UploadFiles" %>
