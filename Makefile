@@ -28,4 +28,5 @@ run: build
 	  trap "kill $$!" EXIT INT TERM; nginx -c $(RUN_DIR)/nginx.conf -g 'daemon off;'
 
 test: build
-	dotnet test tests --source /opt/nuget/packages
+	dotnet restore tests --source /opt/nuget/packages
+	dotnet test tests --no-restore

@@ -26,7 +26,7 @@ public partial class QuickLinkLogon : BRADETOPage
         {
             // Quick Link login succeed
             
-            string defaultPage = "~/QuickSend.aspx";
+            string defaultPage = "~/QuickLink.aspx";
             string returnUrl = Request["ReturnUrl"];
             if (!string.IsNullOrEmpty(returnUrl) && IsLocalUrl(returnUrl))
                 defaultPage = returnUrl;
