@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
@@ -25,18 +24,19 @@ public sealed class Site : IDisposable
         Root = "http://127.0.0.1:" + port + "/";
         process = Process.Start(new ProcessStartInfo("make", $"-s -C {repo} run PORT={port} FASTCGI_PORT={FreePort()} DATA={Data}"));
         using HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(100) };
-        for (int i = 0; ; i++)
+        for (int i = 0; i < 120; i++)
         {
             try
             {
                 if (client.GetAsync(Root + "Logon.aspx").Result.IsSuccessStatusCode)
                     return;
             }
-            catch (AggregateException) when (i < 120)
+            catch (AggregateException)
             {
             }
             Thread.Sleep(1000);
         }
+        throw new TimeoutException("The site did not start.");
     }
 
     static int FreePort()

@@ -1,6 +1,4 @@
 using System;
-using System.Web;
-using System.Web.UI;
 
 using BRADETO.Titan.Interop;
 
