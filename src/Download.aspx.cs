@@ -43,15 +43,15 @@ public partial class Download : BRADETOPage
 
 
                         
-                        Response.ContentType = (string)Session["DownloadMimeType"];
-                        string disposition = "attachment; filename=\"" + OriginalName + "\"";
-                        Response.AppendHeader("content-disposition", disposition);
-                        Response.Flush();
-
                         byte[] buff = new byte[16 * 1024];
                         int read = 1;
                         try
                         {
+                            Response.ContentType = (string)Session["DownloadMimeType"];
+                            string disposition = "attachment; filename=\"" + OriginalName + "\"";
+                            Response.AppendHeader("content-disposition", disposition);
+                            Response.Flush();
+
                             while (read > 0 && Response.IsClientConnected)
                             {
                                 read = stream.Read(buff.Length, buff);
@@ -65,8 +65,9 @@ public partial class Download : BRADETOPage
                                 }
                             }
                         }
-                        catch
+                        catch (Exception ex)
                         {
+                            LogException(ex);
                         }
                         stream.Close();
                         success = true;

@@ -55,7 +55,7 @@ public class PropertiesDialog : BRADETOPage, IRequiresSessionState
                     {
                         objName = src.Substring(pos + 1);
                     }
-                    else if (pos == 0)
+                    else if (pos <= 0)
                     {
                         objName = src;
                     }

@@ -86,8 +86,8 @@ public class QuickLink : BRADETOPage, IRequiresSessionState
         }
 
         // Update the file name and description with the file name and description from the new quicklink.
-        FileName.Text = (string)Session["DownloadOriginalFile"];
-        ExpiresOn.Text = (string)Session["ExpiresOn"];
+        FileName.Text = HttpUtility.HtmlEncode((string)Session["DownloadOriginalFile"]);
+        ExpiresOn.Text = HttpUtility.HtmlEncode((string)Session["ExpiresOn"]);
 
         // Only show the description label if there is a description
         desc = (string)Session["Description"];
@@ -98,7 +98,7 @@ public class QuickLink : BRADETOPage, IRequiresSessionState
         }
         else
         {
-            Description.Text = "Description: " + desc;
+            Description.Text = "Description: " + HttpUtility.HtmlEncode(desc);
         }
     }
 

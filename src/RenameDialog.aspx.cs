@@ -22,7 +22,7 @@ public partial class RenameDialog : BRADETOPage
                 else
                 {
                     int start = src.LastIndexOf('/');
-                    From.Text = src.Substring(start + 1);
+                    From.Text = HttpUtility.HtmlEncode(src.Substring(start + 1));
 
                     Session["RenameOrigin"] = src;
                 }

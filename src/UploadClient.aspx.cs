@@ -43,8 +43,8 @@ public partial class UploadClient : BRADETOPage
         
         string queryString = "path=" + Server.UrlEncode(directory) + "&session=" + Server.UrlEncode(BRADETOSession);
 
-        string uploadUrl = Request.Url.AbsoluteUri;
-        uploadUrl = uploadUrl.Remove(Request.Url.AbsoluteUri.LastIndexOf("/") + 1);
+        string uploadUrl = Request.Url.GetLeftPart(UriPartial.Path);
+        uploadUrl = uploadUrl.Remove(uploadUrl.LastIndexOf("/") + 1);
         uploadUrl += "UploadFiles.aspx" + '?' + queryString;
         
         return uploadUrl;

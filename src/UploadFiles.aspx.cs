@@ -70,7 +70,7 @@ public partial class UploadFiles : BRADETOPage
 
                 if (result.ErrorCode != (int)ErrorCodes.SUCCESS)
                 {
-                    Response.StatusCode = result.ErrorCode;
+                    Response.StatusCode = 500;
                     fileStream.Close();
                     BRADETOFileSystem.DeleteFile(session, path);
                 }
@@ -80,7 +80,7 @@ public partial class UploadFiles : BRADETOPage
         }
         else
         {
-            Response.StatusCode = result.ErrorCode;
+            Response.StatusCode = 500;
             Response.StatusDescription = "Can't upload the file";
         }
     }

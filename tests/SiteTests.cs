@@ -1,7 +1,6 @@
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
-using System.Net.Http;
 using System.Threading.Tasks;
 using Xunit;
 
@@ -70,6 +69,8 @@ public class SiteTests : IClassFixture<Site>
     public async Task RenameDialogRenamesInTheSameFolder()
     {
         await browser.LogOn("bob", "builder");
+        await browser.Get("RenameDialog.aspx?src=%2fQ%26A.txt");
+        Assert.Contains("<span id=\"From\">Q&amp;A.txt</span>", browser.Html);
         await browser.Get("RenameDialog.aspx?src=%2fphotos%2flist.txt");
         Assert.Contains("<span id=\"From\">list.txt</span>", browser.Html);
         await browser.Post("Ok", "RenameTo", "pictures.txt");
@@ -128,7 +129,7 @@ public class SiteTests : IClassFixture<Site>
     public async Task UploadClientPostsToUploadFiles()
     {
         await browser.LogOn("bob", "builder");
-        await browser.Get("UploadClient.aspx?parent=%2f");
+        await browser.Get("UploadClient.aspx?parent=/");
         string url = Browser.Attribute(browser.Html.Split("id=\"uploadId\"")[1], "value");
         browser.Html = "<form action=\"" + url + "\">";
         await browser.Post("send", "file:file0", "client.txt");
@@ -149,9 +150,9 @@ public class SiteTests : IClassFixture<Site>
         await browser.Post("send", "file:file0", "nowhere.txt");
         Assert.Empty(Directory.GetFiles(site.Data, "nowhere.txt", SearchOption.AllDirectories));
 
-        // The server's error code (1007) is no HTTP status that the client takes.
         browser.Html = "<form action=\"" + url + "\">";
-        await Assert.ThrowsAsync<HttpRequestException>(() => browser.Post("send", "file:file0", "todo.txt"));
+        await browser.Post("send", "file:file0", "todo.txt");
+        Assert.Equal(500, (int)browser.Response.StatusCode);
         Assert.Equal("Fix the roof.\n", File.ReadAllText(site.DataFile("bob", "todo.txt")));
     }
 
@@ -166,6 +167,10 @@ public class SiteTests : IClassFixture<Site>
         await browser.Get("Download.aspx");
         Assert.Equal("attachment; filename=\"plan.txt\"", browser.Response.Content.Headers.GetValues("content-disposition").Single());
         Assert.Equal(File.ReadAllText(site.DataFile("alice", "projects/plan.txt")), browser.Html);
+
+        File.AppendAllText(Path.Combine(site.Data, "quicklinks.txt"), "qa|home/alice/notes.txt||2099-12-31|Q&A <draft>\n");
+        await browser.Get("QuickLink.aspx?qlid=qa");
+        Assert.Contains("Description: Q&amp;A &lt;draft&gt;", browser.Html);
     }
 
     [Fact]
