@@ -17,7 +17,7 @@ public partial class Download : BRADETOPage
                 ServerAPIResult result = null;
                 if (GetSessionIsQuickLink())
                 {
-                    result = (ServerAPIResult)fs.OpenFileStream(BRADETOSession, path, (int)BRADETOFileOpenFlags.eReadOnly, 0);
+                    result = fs.OpenFileStream(BRADETOSession, path, (int)BRADETOFileOpenFlags.eReadOnly, 0);
                 }
                 else
                 {
@@ -25,9 +25,9 @@ public partial class Download : BRADETOPage
                     if (element != null)
                     {
                         if ((element.Behavior & (int)BehaviorFlags.eContainer) == (int)BehaviorFlags.eContainer)
-                            result = (ServerAPIResult)fs.OpenFolderStream(BRADETOSession, path);
+                            result = fs.OpenFolderStream(BRADETOSession, path);
                         else
-                            result = (ServerAPIResult)fs.OpenFileStream(BRADETOSession, path, (int)BRADETOFileOpenFlags.eReadOnly, 0);
+                            result = fs.OpenFileStream(BRADETOSession, path, (int)BRADETOFileOpenFlags.eReadOnly, 0);
                     }
                 }
                 
@@ -37,9 +37,8 @@ public partial class Download : BRADETOPage
                     if (stream != null)
                     {
                         string OriginalName = stream.Name;
-                        string DownloadFilename = (string)Session["DownloadOriginalFile"];
                         if (GetSessionIsQuickLink())
-                            OriginalName = DownloadFilename;
+                            OriginalName = (string)Session["DownloadOriginalFile"];
 
 
                         

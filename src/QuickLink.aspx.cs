@@ -107,7 +107,7 @@ public class QuickLink : BRADETOPage, IRequiresSessionState
         try
         {
             Session["DownloadMimeType"] = "application/octet-stream";
-            Session["DownloadItem"] = (string)Session["QuickLink"];
+            Session["DownloadItem"] = Session["QuickLink"];
             ScriptManager.RegisterStartupScript(this, GetType(), "download", "reloadDownloadFrame();", true);
 
         }

@@ -18,8 +18,6 @@ public partial class QuickLinkLogon : BRADETOPage
     }
     protected void btnLogin_Click(object sender, EventArgs e)
     {
-        IServer server = BRADETOServer;
-
         int err = base.QuickLinkLogon(PassWord.Text, false);
                                             
         if (err == 0)
@@ -35,7 +33,7 @@ public partial class QuickLinkLogon : BRADETOPage
         }
         else
         {
-            LogonErrorMessage.Text = server.GetErrorMessage(err);
+            LogonErrorMessage.Text = BRADETOServer.GetErrorMessage(err);
             LogonErrorMessage.Enabled = true;
             LogonErrorMessage.Visible = true;
         

@@ -56,7 +56,7 @@ public partial class RenameDialog : BRADETOPage
                 name = src.Substring(0, end + 1) + name;
 
                 BRADETO.Titan.Interop.FileSystem fs = BRADETOServer.CreateFileSystem();
-                ServerAPIResult result = (ServerAPIResult)fs.RenameFile(BRADETOSession, src, name);
+                ServerAPIResult result = fs.RenameFile(BRADETOSession, src, name);
                 if (result.ErrorCode == (int)ErrorCodes.SUCCESS)
                     CloseDialog(true);
                 else

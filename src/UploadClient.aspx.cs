@@ -45,7 +45,7 @@ public partial class UploadClient : BRADETOPage
 
         string uploadUrl = Request.Url.GetLeftPart(UriPartial.Path);
         uploadUrl = uploadUrl.Remove(uploadUrl.LastIndexOf("/") + 1);
-        uploadUrl += "UploadFiles.aspx" + '?' + queryString;
+        uploadUrl += "UploadFiles.aspx?" + queryString;
         
         return uploadUrl;
     }

@@ -52,7 +52,7 @@ public partial class UploadFiles : BRADETOPage
         path += filename;
 
         System.IO.Stream stream = file.InputStream;
-        ServerAPIResult result = (ServerAPIResult)BRADETOFileSystem.OpenFileStream(session, path, (int)BRADETOFileOpenFlags.eCreateNew, stream.Length);
+        ServerAPIResult result = BRADETOFileSystem.OpenFileStream(session, path, (int)BRADETOFileOpenFlags.eCreateNew, stream.Length);
         if (result.ErrorCode == 0)
         {
             BRADETOStream fileStream = result.Result as BRADETOStream;
