@@ -76,7 +76,7 @@ public class NewFolderDialog : BRADETOPage, IRequiresSessionState
 
                 FileSystem fileSystem = BRADETOServer.CreateFileSystem();
                 ServerAPIResult apiResult = fileSystem.CreateFolder(BRADETOSession, folderName);
-                if (apiResult.ErrorCode == 0)
+                if (apiResult.ErrorCode == (int)ErrorCodes.SUCCESS)
                 {
                     CloseDialog(true);
                 }

@@ -118,7 +118,7 @@ public class PropertiesDialog : BRADETOPage, IRequiresSessionState
             if (fileSystem != null)
             {
                 ServerAPIResult apiResult = fileSystem.GetProperties(BRADETOSession, (string)Session["PropertySource"], "");
-                if (apiResult.ErrorCode == 0)
+                if (apiResult.ErrorCode == (int)ErrorCodes.SUCCESS)
                 {
                     DataRecord dataRecord = apiResult.Result as DataRecord;
                     if (dataRecord != null)

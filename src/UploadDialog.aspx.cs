@@ -90,13 +90,13 @@ public class UploadDialog : BRADETOPage, IRequiresSessionState
                             if (stream != null)
                             {
                                 string fullPath = ConcatenatePath(UploadDir.Value, fileName);
-                                ServerAPIResult apiResult = BRADETOFileSystem.OpenFileStream(BRADETOSession, fullPath, 1, stream.Length);
-                                if (apiResult.ErrorCode == 0)
+                                ServerAPIResult apiResult = BRADETOFileSystem.OpenFileStream(BRADETOSession, fullPath, (int)BRADETOFileOpenFlags.eCreateNew, stream.Length);
+                                if (apiResult.ErrorCode == (int)ErrorCodes.SUCCESS)
                                 {
                                     BRADETOStream BRADETOStream = apiResult.Result as BRADETOStream;
                                     if (BRADETOStream != null)
                                     {
-                                        while(stream.Position < stream.Length && apiResult.ErrorCode == 0)
+                                        while(stream.Position < stream.Length && apiResult.ErrorCode == (int)ErrorCodes.SUCCESS)
                                         {
                                             byte[] buffer = new byte[StreamTransferSize];
                                             int read = stream.Read(buffer, 0, StreamTransferSize);
@@ -104,7 +104,7 @@ public class UploadDialog : BRADETOPage, IRequiresSessionState
                                             apiResult = BRADETOStream.Write(buffer, read);
                                         }
 
-                                        if (apiResult.ErrorCode != 0)
+                                        if (apiResult.ErrorCode != (int)ErrorCodes.SUCCESS)
                                         {
                                             if (apiResult.ErrorCode == 1010)
                                             {

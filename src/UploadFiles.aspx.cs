@@ -53,7 +53,7 @@ public partial class UploadFiles : BRADETOPage
 
         System.IO.Stream stream = file.InputStream;
         ServerAPIResult result = BRADETOFileSystem.OpenFileStream(session, path, (int)BRADETOFileOpenFlags.eCreateNew, stream.Length);
-        if (result.ErrorCode == 0)
+        if (result.ErrorCode == (int)ErrorCodes.SUCCESS)
         {
             BRADETOStream fileStream = result.Result as BRADETOStream;
             if (fileStream != null)
