@@ -93,15 +93,15 @@ public class UploadDialog : BRADETOPage, IRequiresSessionState
                                 ServerAPIResult apiResult = BRADETOFileSystem.OpenFileStream(BRADETOSession, fullPath, (int)BRADETOFileOpenFlags.eCreateNew, stream.Length);
                                 if (apiResult.ErrorCode == (int)ErrorCodes.SUCCESS)
                                 {
-                                    BRADETOStream BRADETOStream = apiResult.Result as BRADETOStream;
-                                    if (BRADETOStream != null)
+                                    BRADETOStream fileStream = apiResult.Result as BRADETOStream;
+                                    if (fileStream != null)
                                     {
                                         while(stream.Position < stream.Length && apiResult.ErrorCode == (int)ErrorCodes.SUCCESS)
                                         {
                                             byte[] buffer = new byte[StreamTransferSize];
                                             int read = stream.Read(buffer, 0, StreamTransferSize);
                                             if (read <= 0) break;
-                                            apiResult = BRADETOStream.Write(buffer, read);
+                                            apiResult = fileStream.Write(buffer, read);
                                         }
 
                                         if (apiResult.ErrorCode != (int)ErrorCodes.SUCCESS)
@@ -119,11 +119,11 @@ public class UploadDialog : BRADETOPage, IRequiresSessionState
                                                 GetServer().SetLastError(apiResult.ErrorCode, GetServer().GetErrorMessage(apiResult.ErrorCode));
                                             }
 
-                                            BRADETOStream.Close();
+                                            fileStream.Close();
                                             BRADETOFileSystem.DeleteFile(BRADETOSession, fullPath);
                                         }
 
-                                        BRADETOStream.Close();
+                                        fileStream.Close();
                                     }
                                 }
                                 else if (apiResult.ErrorCode == 1010)
