@@ -20,7 +20,7 @@ public partial class QuickLinkLogon : BRADETOPage
     {
         int err = base.QuickLinkLogon(PassWord.Text, false);
                                             
-        if (err == 0)
+        if (err == (int)ErrorCodes.SUCCESS)
         {
             // Quick Link login succeed
             
